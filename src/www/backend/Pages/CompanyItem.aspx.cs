@@ -140,7 +140,7 @@ public partial class Page_CompanyItem : System.Web.UI.Page
                 {
                     dalCompany.Update(CompanyModel);
                 }
-                Response.Redirect("CompanyList.aspx");
+                Response.Redirect("CompanyList.aspx", false);
             }
         }
         catch (Exception ex)
