@@ -6,7 +6,7 @@ cd "$(dirname "$0")"
 site=http://127.0.0.1:8080/Pages/CompanyItem.aspx
 
 stop() {
-    [ -f run/nginx.pid ] && nginx -p "$PWD/" -c conf/nginx.conf -s quit || true
+    [ -f run/nginx.pid ] && nginx -p "$PWD/" -c conf/nginx.conf -s quit 2>/dev/null || true
     [ -f run/fastcgi.pid ] && kill "$(cat run/fastcgi.pid)" 2>/dev/null || true
     rm -f run/*.pid
 }

@@ -41,6 +41,13 @@ public class CompanyItemTests
         page = await response.Content.ReadAsStringAsync();
     }
 
+    // 上传banner后提示的路径里的公司代码
+    string BannerCompanyCode() =>
+        Regex.Match(page, "alert\\('/CompanyImages/([-0-9a-f]+)/\\\\banner\\d{14}\\.jpg'\\)").Groups[1].Value;
+
+    static IEnumerable<string?> SavedPictures(string code) =>
+        Directory.GetFiles(Path.Combine(FilePathOnServer, "CompanyImages", code)).Select(Path.GetFileName);
+
     async Task<string> AddCompany()
     {
         await Get("CompanyItem.aspx");
@@ -64,14 +71,14 @@ public class CompanyItemTests
     {
         await Get("CompanyItem.aspx");
         await Post("btnUploadBanner", "fuBanner", 100);
-        string code = Regex.Match(page, "alert\\('/CompanyImages/([-0-9a-f]+)/\\\\banner\\d{14}\\.jpg'\\)").Groups[1].Value;
+        string code = BannerCompanyCode();
         foreach (var (button, file) in Pictures.Skip(1))
             await Post(button, file, 100);
         await Post("btnSubmit");
 
         Assert.EndsWith("CompanyList.aspx", url);
         Assert.Contains(fields["txtCompanyName"], page);
-        var saved = Directory.GetFiles(Path.Combine(FilePathOnServer, "CompanyImages", code)).Select(Path.GetFileName);
+        var saved = SavedPictures(code);
         foreach (string kind in new[] { "banner", "logo", "ad", "background", "squarelogo" })
             Assert.Contains(saved, f => Regex.IsMatch(f!, "^" + kind + "\\d{14}\\.jpg$"));
     }
@@ -85,6 +92,8 @@ public class CompanyItemTests
         await Get("CompanyItem.aspx?CompanyID=" + id);
         Assert.Contains("value=\"" + fields["txtCompanyName"] + "\"", page);
         Assert.Contains("第一行\r\n第二行</textarea>", page);
+        await Post("btnUploadBanner", "fuBanner", 100);
+        Assert.Contains(SavedPictures(BannerCompanyCode()), f => f!.StartsWith("squarelogo"));
         fields["txtCompanyName"] += "改";
         await Post("btnSubmit");
 
